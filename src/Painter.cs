@@ -864,6 +864,11 @@ public class Painter : MonoBehaviour {
 	
 	public  void Restart()
 	{
+		if (checkGameStatusCoroutine != null)
+		{
+			StopCoroutine(checkGameStatusCoroutine);
+			StopCoroutine(fixingCoroutine);
+		}
 		Start();
 	}
 

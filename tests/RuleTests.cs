@@ -59,4 +59,11 @@ public class RuleTests : SceneTest
         Play(Floating + "call Controller RubberClick\nmove 1338 810\nmove 1300 780\nwait 0.1");
         Assert.Equal(1, Lines.childCount);
     }
+
+    [Fact]
+    public void ARestartDuringAGameLeavesLinesDrawnAfterIt()
+    {
+        Play(RedGround + "call Controller BeginClick\nwait 0.5\ncall Painter Restart\nwait 0.5\n" + Floating + "wait 1");
+        Assert.Equal(new[] { "MyCurve 0" }, Names());
+    }
 }
