@@ -122,8 +122,9 @@ public static class Program
 
     private static void Show()
     {
-        Console.WriteLine("state: " + GameObject.Find("Main Camera").GetComponent<Painter>().state);
-        foreach (Transform child in GameObject.Find("Main Camera").transform)
+        Transform camera = GameObject.Find("Main Camera").transform;
+        Console.WriteLine("state: " + camera.GetComponent<Painter>().state);
+        foreach (Transform child in camera)
         {
             LineRenderer line = child.GetComponent<LineRenderer>();
             Vector3[] positions = new Vector3[line.positionCount];

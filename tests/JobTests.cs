@@ -61,7 +61,7 @@ public class JobTests : SceneTest
         string output = Play("call Controller RulesClick\n" + Floating + "show\ncall Painter HideRules\n" + Floating);
         Assert.Contains("state: Ожидание", output);
         Assert.Contains("RulesPanel (0.00, 0.00)", output);
-        Assert.Equal("Рисуем линию", GameObject.Find("Main Camera").GetComponent<Painter>().state);
+        Assert.Equal("Рисуем линию", State);
         Assert.Equal(new Vector3(-9600, 0, 0), Panel("RulesPanel"));
         Assert.Equal(new[] { "MyCurve 0" }, Names());
     }
@@ -85,7 +85,7 @@ public class JobTests : SceneTest
         Assert.Contains("state: Ход синего\nMyCurve 1 | BlueLine", output);
         Assert.Contains("turn: Ход синего", output);
         Assert.Equal(0, Lines.childCount);
-        Assert.Equal("Ход красного", GameObject.Find("Main Camera").GetComponent<Painter>().state);
+        Assert.Equal("Ход красного", State);
     }
 
     [Fact]
@@ -114,7 +114,7 @@ public class JobTests : SceneTest
         Assert.Equal(new Vector3(-9600, 0, 0), Panel("RulesPanel"));
         Assert.Equal(new Vector3(560, 0, 0), Panel("InstrumentPanel"));
         Assert.Equal(new Vector3(-560, 0, 0), Panel("SamplePanel"));
-        Assert.Equal("Рисуем линию", GameObject.Find("Main Camera").GetComponent<Painter>().state);
+        Assert.Equal("Рисуем линию", State);
     }
 
     [Fact]

@@ -35,7 +35,7 @@ public class RuleTests : SceneTest
     {
         Play(RedGround + BlueGround + "call Controller BeginClick\ndown 636 324\nup\nwait 0.5");
         Assert.Equal(new[] { "MyCurve 0", "MyCurve 1" }, Names());
-        Assert.Equal("Ход красного", GameObject.Find("Main Camera").GetComponent<Painter>().state);
+        Assert.Equal("Ход красного", State);
     }
 
     [Fact]

@@ -28,6 +28,8 @@ public abstract class SceneTest
 
     protected static Transform Lines => GameObject.Find("Main Camera").transform;
 
+    protected static string State => Lines.GetComponent<Painter>().state;
+
     protected static LineRenderer Line(int index) => Lines.GetChild(index).GetComponent<LineRenderer>();
 
     protected static string[] Names()
