@@ -7,6 +7,7 @@ public class MouseHelper : MonoBehaviour
 {
     private Painter painter;
     public GameObject helper;
+    private bool cut;
 
     private void Start()
     {
@@ -19,6 +20,10 @@ public class MouseHelper : MonoBehaviour
     {
         var position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         gameObject.transform.position = new Vector3(position.x, position.y, 0);
+        if (!Input.GetMouseButton(0))
+        {
+            cut = false;
+        }
         // The eraser tag is set only while the left button is held; releasing it falls through and
         // retags the helper.
         if (Input.GetMouseButton(0) || Input.GetMouseButtonDown(0))
@@ -68,8 +73,8 @@ public class MouseHelper : MonoBehaviour
 
     /// <summary>
     /// Runs every physics frame while overlapping, so the branch order matters: eraser first, then
-    /// turn removal, then tool actions. A turn removal destroys one line and hands the turn over in
-    /// the same frame.
+    /// turn removal, then tool actions. A turn removal destroys one line a press and hands the turn
+    /// over in the same frame.
     /// </summary>
     private void OnTriggerStay2D(Collider2D collision)
     {
@@ -77,17 +82,19 @@ public class MouseHelper : MonoBehaviour
         {
             Destroy(collision.gameObject);
         }
-        else if (painter.state == "Ход красного" && Input.GetMouseButton(0) && (collision.gameObject.tag == "RedLine" || 
+        else if (!cut && painter.state == "Ход красного" && Input.GetMouseButton(0) && (collision.gameObject.tag == "RedLine" || 
             collision.gameObject.tag == "GreenLine"))
         {
             Destroy(collision.gameObject);
             painter.state = "Ход синего";
+            cut = true;
         }
-        else if (painter.state == "Ход синего" && Input.GetMouseButton(0) && (collision.gameObject.tag == "BlueLine" || 
+        else if (!cut && painter.state == "Ход синего" && Input.GetMouseButton(0) && (collision.gameObject.tag == "BlueLine" || 
             collision.gameObject.tag == "GreenLine"))
         {
             Destroy(collision.gameObject);
             painter.state = "Ход красного";
+            cut = true;
         }
         else if (gameObject.tag == "Curve")
         {

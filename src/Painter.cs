@@ -239,7 +239,7 @@ public class Painter : MonoBehaviour {
 					deltaR * Mathf.Sin(angle + Mathf.PI / 2)
 				);
 				Vector2 vector2 = new Vector2(
-					deltaR * Mathf.Cos(angle - Mathf.PI / 2),
+					deltaR * Mathf.Cos(angle + Mathf.PI / 2),
 					deltaR * Mathf.Sin(angle + Mathf.PI / 2)
 				);
 				collider.SetPath(0, new Vector2[] {
@@ -325,7 +325,7 @@ public class Painter : MonoBehaviour {
 						deltaR * Mathf.Sin(angle + Mathf.PI / 2)
 					);
 					Vector2 vector2 = new Vector2(
-						deltaR * Mathf.Cos(angle - Mathf.PI / 2),
+						deltaR * Mathf.Cos(angle + Mathf.PI / 2),
 						deltaR * Mathf.Sin(angle + Mathf.PI / 2)
 					);
 					collider.SetPath(i, new Vector2[] {

@@ -9,9 +9,11 @@ public class JobTests : SceneTest
     [Fact]
     public void StraightLineGetsCollidersAndDotsAndSnapsBothEnds()
     {
-        // The second line is pressed beside the first one's top; the third is released beside the second one's end.
-        Play("call Controller LineClick\ndown 852 54\nmove 852 540\nup\ndown 855 545\nmove 1068 648\nup\ndown 1284 756\nmove 1071 651\nup");
-        Assert.Equal(new[] { "MyCurve 0", "MyCurve 1", "MyCurve 2" }, Names());
+        // The second line is pressed beside the first one's top; the third is released beside the second one's end;
+        // the fourth is pressed 14 px beside the first, vertical, line's middle.
+        Play("call Controller LineClick\ndown 852 54\nmove 852 540\nup\ndown 855 545\nmove 1068 648\nup\ndown 1284 756\nmove 1071 651\nup"
+            + "\ndown 866 320\nmove 1100 400\nup");
+        Assert.Equal(new[] { "MyCurve 0", "MyCurve 1", "MyCurve 2", "MyCurve 3" }, Names());
         GameObject first = Lines.GetChild(0).gameObject;
         Assert.Equal(new[] { World(852, 54), World(852, 540) }, new[] { Line(0).GetPosition(0), Line(0).GetPosition(1) });
         Assert.True(first.GetComponent<PolygonCollider2D>().isTrigger);
@@ -19,15 +21,19 @@ public class JobTests : SceneTest
         Assert.Equal(2, first.transform.childCount);
         Assert.Equal(World(852, 540), Line(1).GetPosition(0));
         Assert.Equal(World(1068, 648), Line(2).GetPosition(1));
+        Assert.Equal(World(852, 540), Line(3).GetPosition(0));
     }
 
     [Fact]
     public void FreehandCurveFollowsTheMovesAndDropsPointsOnAStraightRun()
     {
-        Play("call Controller PencilClick\ndown 400 300\nmove 500 300\nmove 600 300\nmove 700 300\nmove 700 400\nmove 700 500\nup");
-        Assert.Equal(1, Lines.childCount);
+        // The second curve is pressed 14 px beside the first one's vertical run.
+        Play("call Controller PencilClick\ndown 400 300\nmove 500 300\nmove 600 300\nmove 700 300\nmove 700 400\nmove 700 500\nup"
+            + "\ndown 714 400\nmove 800 450\nup");
+        Assert.Equal(2, Lines.childCount);
         Assert.Equal(3, Line(0).positionCount);
         Assert.Equal(new[] { World(400, 300), World(700, 300), World(700, 500) }, Enumerable.Range(0, 3).Select(Line(0).GetPosition));
+        Assert.Equal(World(700, 500), Line(1).GetPosition(0));
     }
 
     [Fact]
@@ -81,7 +87,8 @@ public class JobTests : SceneTest
     [Fact]
     public void ATurnCutsOwnLineAndPassesTheTurn()
     {
-        string output = Play(RedGround + BlueGround + "call Controller BeginClick\ndown 852 324\nup\nwait 0.5\nshow\ndown 636 324\nup\nwait 0.5");
+        // Red's press drags on from its line onto blue's: a press cuts one line.
+        string output = Play(RedGround + BlueGround + "call Controller BeginClick\ndown 852 324\nmove 636 324\nup\nwait 0.5\nshow\ndown 636 324\nup\nwait 0.5");
         Assert.Contains("state: Ход синего\nMyCurve 1 | BlueLine", output);
         Assert.Contains("turn: Ход синего", output);
         Assert.Equal(0, Lines.childCount);

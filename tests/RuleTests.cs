@@ -39,6 +39,16 @@ public class RuleTests : SceneTest
     }
 
     [Fact]
+    public void APressWhereTwoLinesCrossCutsOnlyOne()
+    {
+        // Green (-2.41, -4.5) to (0.37, 0) crosses the red line at screen (852, 300).
+        Play(RedGround + "down 700 54\nmove 1000 540\nup\ncall Controller GreenColorClick\ndown 950 459\nup\n"
+            + "call Controller BeginClick\ndown 852 300\nup\nwait 0.5");
+        Assert.Equal(1, Lines.childCount);
+        Assert.Equal("Ход синего", State);
+    }
+
+    [Fact]
     public void BlueWinsWhenRedHasNoLine()
     {
         Play(BlueGround + "call Controller BeginClick\nwait 0.5");
